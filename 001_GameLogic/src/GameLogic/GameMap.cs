@@ -14,6 +14,9 @@ namespace GameLogic {
         #region Fields
 
         public static int HASH_KEY = 13;
+        public static float DIAGONAL_ANGLE = 45f;
+        public static float RIGHT_ANGLE = 90f;
+        public static float STRAIGHT_ANGLE = 180f;
         public int linesCount = 10;
         public int columnCount = 8;
 

@@ -118,11 +118,11 @@ namespace GameLogic
             {
                 for ( int i = 0; i < inputLaserLines.Count; ++i )
                 {
-                    float angle =
+                    float inputAngle =
                             Vector2.Angle( inputLaserLines[ i ].direction,
                                            newDirection );
                     // Refused when the line would point back along an input beam.
-                    if ( Mathf.Approximately( angle, 180.0f ) ) return false;
+                    if ( Mathf.Approximately( inputAngle, 180.0f ) ) return false;
                 }
 
                 for ( int i = 0; i < outputLaserLines.Count; ++i )
