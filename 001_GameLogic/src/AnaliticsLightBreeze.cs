@@ -66,6 +66,7 @@ public class AnaliticsLightBreeze : MonoBehaviour {
 		yield return new WaitForSeconds(0.1f);
 
 		RestartAllAnalitics();
+		StartLevelPlayAnalitics();
 	}
 	
 	/// <summary>
@@ -172,7 +173,7 @@ public class AnaliticsLightBreeze : MonoBehaviour {
 
 	public void StartLevelPlayAnalitics(){
 		//если мы начали аналитику о прохождении уровня
-		if(Application.loadedLevelName == "LevelPlay" && settings.playType == Settings.LevelPlayType.PACK){
+		if(Application.loadedLevelName == "LevelPlay" && settings.playType == Settings.LevelPlayType.NORMAL){
 			//запоминаем, когда (какое время) мы начали аналитику
 			sessionLevelPlayTime = Time.time;
 		}else{

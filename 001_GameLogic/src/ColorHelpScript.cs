@@ -12,9 +12,9 @@ public class ColorHelpScript : MonoBehaviour {
 		gameCamera = GameObject.FindWithTag("ObjectCamera").camera;
 		settings = GameObject.FindWithTag("Settings").GetComponent<Settings>();
 		
-		// Only adventure pack 1, levels 1 to 7, lose the help button. Destroying it also removes
+		// Only pack play of pack 1, levels 1 to 7, loses the help button. Destroying it also removes
 		// its tap subscription through OnDisable.
-		if (settings.playType == Settings.enumPlayType.Adventure && settings.pack_number==1 && settings.level_number<8) {
+		if (settings.playType == Settings.LevelPlayType.NORMAL && settings.pack_number==1 && settings.level_number<8) {
 			Destroy(gameObject);
 		}
     }

@@ -32,9 +32,6 @@ public class StartScene : MonoBehaviour
 	
 	void CheckerPlayerPrefs()
 	{
-		// Every key is wiped on each start, so the defaults below are what every run begins with.
-		PlayerPrefs.DeleteAll();
-
 		string prefs = EncryptedPlayerPrefs.GetString("levelProgress");
 		if(prefs == string.Empty)
 			EncryptedPlayerPrefs.SetString("levelProgress", string.Format("{0}", 1));
