@@ -424,6 +424,24 @@ namespace UnityEngine
 		}
 
 		internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
+
+		// The components of this type on active objects.
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			List<Object> found = new List<Object>();
+			foreach (GameObject go in Scene.objects) {
+				if (go.activeInHierarchy) {
+					found.AddRange(go.components.FindAll(delegate(Component c) { return type.IsInstanceOfType(c); }).ToArray());
+				}
+			}
+			return found.ToArray();
+		}
+
+		public static Object FindObjectOfType(Type type)
+		{
+			Object[] found = FindObjectsOfType(type);
+			return found.Length > 0 ? found[0] : null;
+		}
 	}
 
 	public sealed class GameObject : Object
@@ -1236,13 +1254,13 @@ namespace UnityEngine
 
 		public static void Pause(bool paused) { Scene.Pause(paused); }
 
-		// A fresh engine: no objects, time 0, the default screen and device. PlayerPrefs and files stay.
+		// A fresh engine: no objects (gone without messages), time 0, the default screen and device.
+		// PlayerPrefs and files stay.
 		public static void Reset()
 		{
-			foreach (GameObject go in Scene.objects.ToArray()) {
-				if (go.transform.parent == null) {
-					Scene.DestroyNow(go);
-				}
+			foreach (GameObject go in Scene.objects) {
+				go.destroyed = true;
+				go.components.ForEach(delegate(Component c) { c.destroyed = true; });
 			}
 			Scene.objects.Clear();
 			Scene.invokes.Clear();

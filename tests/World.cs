@@ -1,0 +1,102 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using GameLogic;
+using UnityEngine;
+
+// The engine's part in the tests: a fresh world, the boot scene, scene objects whose inspector fields
+// get blank placeholders, and taps raised where a collider is seen by the object camera.
+static class World {
+	public static void Reset() {
+		EngineHost.Reset();
+		PlayerPrefs.DeleteAll();
+		Google.analytics.events.Clear();
+		EtceteraAndroid.alert = null;
+		RGBColor.colorModel = RGBColor.ColorModel.LIGHT_BASE;
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Application.persistentDataPath);
+	}
+
+	// A restart: the engine starts again with the boot scene, which loads the main menu; saved values stay.
+	public static void Boot() {
+		EngineHost.Reset();
+		BootScene.Create();
+		EngineHost.Run(4f);
+	}
+
+	public static void Run(float seconds) {
+		EngineHost.Run(seconds);
+	}
+
+	// Runs frames until the fade ends and the level is loaded.
+	public static string Loaded() {
+		EngineHost.Run(1.5f);
+		return Application.loadedLevelName;
+	}
+
+	public static Settings Settings {
+		get { return GameObject.FindWithTag("Settings").GetComponent<Settings>(); }
+	}
+
+	public static void ObjectCamera() {
+		GameObject camera = new GameObject("ObjectCamera");
+		camera.tag = "ObjectCamera";
+		camera.AddComponent<Camera>();
+		camera.AddComponent<ObjectCameraInitialization>();
+	}
+
+	// A scene object with the script; its empty reference fields get blank objects, as a scene's art.
+	public static T Script<T>() where T : MonoBehaviour {
+		GameObject go = new GameObject(typeof(T).Name);
+		go.SetActive(false);
+		T script = go.AddComponent<T>();
+		foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public)) {
+			if (f.GetValue(script) != null) {
+				continue;
+			}
+			if (f.FieldType == typeof(GameObject)) {
+				f.SetValue(script, Blank(f.Name));
+			}
+			else if (typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Assembly != typeof(T).Assembly) {
+				f.SetValue(script, Blank(f.Name).AddComponent(f.FieldType));
+			}
+			else if (f.FieldType.IsGenericType && typeof(Component).IsAssignableFrom(f.FieldType.GetGenericArguments()[0])) {
+				IList list = (IList)Activator.CreateInstance(f.FieldType);
+				list.Add(Blank(f.Name).AddComponent(f.FieldType.GetGenericArguments()[0]));
+				f.SetValue(script, list);
+			}
+		}
+		go.SetActive(true);
+		return script;
+	}
+
+	static GameObject Blank(string name) {
+		GameObject go = new GameObject(name);
+		return go;
+	}
+
+	// Makes the object a button: a collider on the menu layer at a free spot of the screen.
+	public static void Button(GameObject target, float x, float y, int layer = 13) {
+		target.layer = layer;
+		if (target.GetComponent<BoxCollider>() == null) {
+			target.AddComponent<BoxCollider>().size = new Vector3(20, 20, 1);
+		}
+		target.transform.position = new Vector3(x, y, 0);
+	}
+
+	// A finger down, up and a tap at the object's place on the screen, seen by every recognizer.
+	public static void Tap(GameObject target) {
+		Vector3 point = GameObject.FindWithTag("ObjectCamera").GetComponent<Camera>().WorldToScreenPoint(target.transform.position);
+		Tap(new Vector2(point.x, point.y));
+	}
+
+	public static void Tap(Vector2 point) {
+		FingerGestures.RaiseFingerDown(0, point);
+		FingerGestures.RaiseFingerUp(0, point, 0.1f);
+		foreach (TapGestureRecognizer recognizer in UnityEngine.Object.FindObjectsOfType(typeof(TapGestureRecognizer))) {
+			recognizer.RaiseTap(point);
+		}
+		EngineHost.Frame();
+	}
+}
