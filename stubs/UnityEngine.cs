@@ -450,6 +450,7 @@ namespace UnityEngine
 		internal bool activeSelf_ = true;
 		internal bool activeState;
 		internal bool keptOnLoad;
+		internal bool asset;
 		public string tag = "Untagged";
 		public int layer;
 
@@ -474,7 +475,7 @@ namespace UnityEngine
 			get
 			{
 				Transform parent = transform.parent;
-				return activeSelf_ && (parent == null || parent.gameObject.activeInHierarchy);
+				return !asset && activeSelf_ && (parent == null || parent.gameObject.activeInHierarchy);
 			}
 		}
 
@@ -1254,13 +1255,37 @@ namespace UnityEngine
 
 		public static void Pause(bool paused) { Scene.Pause(paused); }
 
-		// A fresh engine: no objects (gone without messages), time 0, the default screen and device.
-		// PlayerPrefs and files stay.
+		// Turns an object made inactive, with its children, into a prefab asset: out of the scene and
+		// never woken; Instantiate makes active scene copies of it.
+		public static GameObject Prefab(GameObject root)
+		{
+			MarkAsset(root);
+			root.activeSelf_ = true;
+			return root;
+		}
+
+		static void MarkAsset(GameObject go)
+		{
+			go.asset = true;
+			Scene.objects.Remove(go);
+			foreach (Transform child in go.transform) {
+				MarkAsset(child.gameObject);
+			}
+		}
+
+		// A fresh engine, as after a quit: the objects go (a script's exception is logged), time is 0,
+		// the screen and device are the defaults. PlayerPrefs and files stay.
 		public static void Reset()
 		{
-			foreach (GameObject go in Scene.objects) {
-				go.destroyed = true;
-				go.components.ForEach(delegate(Component c) { c.destroyed = true; });
+			foreach (GameObject go in Scene.objects.ToArray()) {
+				if (go.transform.parent == null) {
+					try {
+						Scene.DestroyNow(go);
+					}
+					catch (Exception e) {
+						Debug.LogError(e);
+					}
+				}
 			}
 			Scene.objects.Clear();
 			Scene.invokes.Clear();

@@ -13,6 +13,8 @@ static class World {
 		PlayerPrefs.DeleteAll();
 		Google.analytics.events.Clear();
 		EtceteraAndroid.alert = null;
+		InAppBilling.AnswerPaidForTest(false);
+		typeof(FileManager).GetField("_userLevelsData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		RGBColor.colorModel = RGBColor.ColorModel.LIGHT_BASE;
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Application.persistentDataPath);
@@ -47,7 +49,8 @@ static class World {
 	}
 
 	// A scene object with the script; its empty reference fields get blank objects, as a scene's art.
-	public static T Script<T>() where T : MonoBehaviour {
+	// A prefab's blank objects are its children, and it leaves the scene as a prefab asset.
+	public static T Script<T>(bool prefab = false) where T : MonoBehaviour {
 		GameObject go = new GameObject(typeof(T).Name);
 		go.SetActive(false);
 		T script = go.AddComponent<T>();
@@ -56,23 +59,31 @@ static class World {
 				continue;
 			}
 			if (f.FieldType == typeof(GameObject)) {
-				f.SetValue(script, Blank(f.Name));
+				f.SetValue(script, Blank(f.Name, go, prefab));
 			}
 			else if (typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Assembly != typeof(T).Assembly) {
-				f.SetValue(script, Blank(f.Name).AddComponent(f.FieldType));
+				f.SetValue(script, Blank(f.Name, go, prefab).AddComponent(f.FieldType));
 			}
-			else if (f.FieldType.IsGenericType && typeof(Component).IsAssignableFrom(f.FieldType.GetGenericArguments()[0])) {
+			else if (f.FieldType.IsGenericType && typeof(Component).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]) && f.FieldType.GetGenericArguments()[0].Assembly != typeof(T).Assembly) {
 				IList list = (IList)Activator.CreateInstance(f.FieldType);
-				list.Add(Blank(f.Name).AddComponent(f.FieldType.GetGenericArguments()[0]));
+				list.Add(Blank(f.Name, go, prefab).AddComponent(f.FieldType.GetGenericArguments()[0]));
 				f.SetValue(script, list);
 			}
 		}
-		go.SetActive(true);
+		if (prefab) {
+			EngineHost.Prefab(go);
+		}
+		else {
+			go.SetActive(true);
+		}
 		return script;
 	}
 
-	static GameObject Blank(string name) {
+	static GameObject Blank(string name, GameObject owner, bool child) {
 		GameObject go = new GameObject(name);
+		if (child) {
+			go.transform.parent = owner.transform;
+		}
 		return go;
 	}
 

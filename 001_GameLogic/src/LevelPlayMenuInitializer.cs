@@ -159,9 +159,7 @@ public class LevelPlayMenuInitializer : MonoBehaviour
             }
         }
 
-        // GetKey fires on every frame the key is held, so LoadScene can be requested more than
-        // once.
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyUp(KeyCode.Escape))
         {
             SceneManager.DefaultManager.LoadScene("MainMenuScene");
         }

@@ -63,7 +63,7 @@ public class LevelPlayMenuSecondInitializer : MonoBehaviour
 
     private void Update()
     {
-        // GetKeyUp fires once on release, unlike the GetKey check in the pack menu.
+        // GetKeyUp fires once on release.
         if (Input.GetKeyUp(KeyCode.Escape))
         {
             SceneManager.DefaultManager.LoadScene("LevelPlayMenu");
