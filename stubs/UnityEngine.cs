@@ -353,7 +353,7 @@ namespace UnityEngine
 		public int value;
 
 		public static implicit operator int(LayerMask mask) { return mask.value; }
-		public static explicit operator LayerMask(int value) { LayerMask mask; mask.value = value; return mask; }
+		public static implicit operator LayerMask(int value) { LayerMask mask; mask.value = value; return mask; }
 	}
 
 	public static class Random
@@ -792,6 +792,9 @@ namespace UnityEngine
 
 		public void Rotate(Vector3 eulerAngles) { localRotation = localRotation * Quaternion.Euler(eulerAngles); }
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+
+		// The older form: a turn about an axis through the object's own position.
+		public void RotateAround(Vector3 axis, float angle) { rotation = Quaternion.AngleAxis(angle, axis) * rotation; }
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
@@ -1255,6 +1258,14 @@ namespace UnityEngine
 
 		public static void Pause(bool paused) { Scene.Pause(paused); }
 
+		// Types into the keyboard opened last; done closes it as the keyboard's Done key does.
+		public static void Type(string text, bool done)
+		{
+			TouchScreenKeyboard.last.text = text;
+			TouchScreenKeyboard.last.done = done;
+			TouchScreenKeyboard.last.active = !done;
+		}
+
 		// Turns an object made inactive, with its children, into a prefab asset: out of the scene and
 		// never woken; Instantiate makes active scene copies of it.
 		public static GameObject Prefab(GameObject root)
@@ -1524,6 +1535,33 @@ namespace UnityEngine
 	{
 		public string text = string.Empty;
 		public Color color = Color.white;
+		public float characterSize = 1f;
+	}
+
+	// Keeps the beam it would draw: its points, colours and widths.
+	public class LineRenderer : Renderer
+	{
+		public bool useWorldSpace = true;
+		public Vector3[] positions = new Vector3[0];
+		public Color startColor = Color.white;
+		public Color endColor = Color.white;
+		public float startWidth = 1f;
+		public float endWidth = 1f;
+
+		public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
+		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
+
+		public void SetColors(Color start, Color end)
+		{
+			startColor = start;
+			endColor = end;
+		}
+
+		public void SetWidth(float start, float end)
+		{
+			startWidth = start;
+			endWidth = end;
+		}
 	}
 
 	public class Collider : Component
@@ -1733,6 +1771,8 @@ namespace UnityEngine
 	{
 		public float startSpeed = 5f;
 		public float startSize = 1f;
+		public Color startColor = Color.white;
+		public bool enableEmission = true;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
@@ -1861,6 +1901,25 @@ namespace UnityEngine
 				t.LoadImage(data);
 				return t;
 			}
+		}
+	}
+
+	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
+
+	// The on-screen keyboard: the host types into the last one opened (EngineHost.Type).
+	public class TouchScreenKeyboard
+	{
+		internal static TouchScreenKeyboard last;
+		public string text;
+		public bool done;
+		public bool active = true;
+		public bool wasCanceled;
+
+		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure, bool alert, string textPlaceholder)
+		{
+			last = new TouchScreenKeyboard();
+			last.text = text;
+			return last;
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FGNGUI;
 using System.Collections.Generic;
 using GameLogic;
 /// <summary>

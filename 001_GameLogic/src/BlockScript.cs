@@ -1,6 +1,5 @@
 using UnityEngine;
 using GameLogic;
-using FGNGUI;
 public class BlockScript :GraphicsComponent
 {
 	public RageSpline blockColor;

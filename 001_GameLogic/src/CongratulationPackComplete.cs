@@ -40,7 +40,7 @@ public class CongratulationPackComplete : MonoBehaviour
 		
 		// Only a PLAY run that ended on level 20 keeps this object; every other case destroys it,
 		// so none of the later init runs.
-		if (settings.playType == Settings.LevelPlayType.PLAY && settings.level_number == 20)
+		if (settings.playType == Settings.LevelPlayType.NORMAL && settings.level_number == 20)
 		{
 			InitPositions();
 			InitScales();

@@ -83,7 +83,7 @@ public class DockMenuColor : MonoBehaviour
 	{
 		// In the mixing model the swatches take the model's own colours. Otherwise they keep the
 		// fill set on the splines in the scene.
-		if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.COLOR_MODEL.MIXING)
+		if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.ColorModel.PIGMENT_BASE)
 		{
 			redColor.SetFillColor1(GameLogic.RGBColor.RED._color);
 			greenColor.SetFillColor1(GameLogic.RGBColor.GREEN._color);
@@ -173,7 +173,7 @@ public class DockMenuColor : MonoBehaviour
 		{
 
 			RageSpline cyanCSpline = cyanColor.GetComponent<RageSpline>();
-			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.COLOR_MODEL.MIXING)
+			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.ColorModel.PIGMENT_BASE)
 			{
 				cyanCSpline.SetFillColor1(GameLogic.RGBColor.CYAN._color);
 			}
@@ -188,7 +188,7 @@ public class DockMenuColor : MonoBehaviour
 		else
 		{
 			RageSpline cyanCSpline = cyanColor.GetComponent<RageSpline>();
-			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.COLOR_MODEL.MIXING)
+			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.ColorModel.PIGMENT_BASE)
 			{
 				Color col = GameLogic.RGBColor.CYAN._color;
 				col.a = 0.1f;
@@ -208,7 +208,7 @@ public class DockMenuColor : MonoBehaviour
 		{
 
 			RageSpline cRedSpline = redColor.GetComponent<RageSpline>();
-			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.COLOR_MODEL.MIXING)
+			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.ColorModel.PIGMENT_BASE)
 			{
 				cRedSpline.SetFillColor1(GameLogic.RGBColor.RED._color);
 			}
@@ -223,7 +223,7 @@ public class DockMenuColor : MonoBehaviour
 		else
 		{
 			RageSpline cRedSpline = redColor.GetComponent<RageSpline>();
-			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.COLOR_MODEL.MIXING)
+			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.ColorModel.PIGMENT_BASE)
 			{
 				Color col = GameLogic.RGBColor.RED._color;
 				col.a = 0.1f;
@@ -243,7 +243,7 @@ public class DockMenuColor : MonoBehaviour
 		{
 			
 			RageSpline cGreenSpline = greenColor.GetComponent<RageSpline>();
-			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.COLOR_MODEL.MIXING)
+			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.ColorModel.PIGMENT_BASE)
 			{
 				cGreenSpline.SetFillColor1(GameLogic.RGBColor.GREEN._color);
 			}
@@ -258,7 +258,7 @@ public class DockMenuColor : MonoBehaviour
 		else
 		{
 			RageSpline cGreenSpline = greenColor.GetComponent<RageSpline>();
-			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.COLOR_MODEL.MIXING)
+			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.ColorModel.PIGMENT_BASE)
 			{
 				Color col = GameLogic.RGBColor.GREEN._color;
 				col.a = 0.1f;
@@ -277,7 +277,7 @@ public class DockMenuColor : MonoBehaviour
 		{
 			
 			RageSpline cBlueSpline = blueColor.GetComponent<RageSpline>();
-			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.COLOR_MODEL.MIXING)
+			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.ColorModel.PIGMENT_BASE)
 			{
 				cBlueSpline.SetFillColor1(GameLogic.RGBColor.BLUE._color);
 			}
@@ -292,7 +292,7 @@ public class DockMenuColor : MonoBehaviour
 		else
 		{
 			RageSpline cBlueSpline = blueColor.GetComponent<RageSpline>();
-			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.COLOR_MODEL.MIXING)
+			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.ColorModel.PIGMENT_BASE)
 			{
 				Color col = GameLogic.RGBColor.BLUE._color;
 				col.a = 0.1f;
@@ -311,7 +311,7 @@ public class DockMenuColor : MonoBehaviour
 		{
 			
 			RageSpline cYellowSpline = yellowColor.GetComponent<RageSpline>();
-			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.COLOR_MODEL.MIXING)
+			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.ColorModel.PIGMENT_BASE)
 			{
 				cYellowSpline.SetFillColor1(GameLogic.RGBColor.YELLOW._color);
 			}
@@ -326,7 +326,7 @@ public class DockMenuColor : MonoBehaviour
 		else
 		{
 			RageSpline cYellowSpline = yellowColor.GetComponent<RageSpline>();
-			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.COLOR_MODEL.MIXING)
+			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.ColorModel.PIGMENT_BASE)
 			{
 				Color col = GameLogic.RGBColor.YELLOW._color;
 				col.a = 0.1f;
@@ -345,7 +345,7 @@ public class DockMenuColor : MonoBehaviour
 		{
 			
 			RageSpline cMagentaSpline = magentaColor.GetComponent<RageSpline>();
-			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.COLOR_MODEL.MIXING)
+			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.ColorModel.PIGMENT_BASE)
 			{
 				cMagentaSpline.SetFillColor1(GameLogic.RGBColor.MAGENTA._color);
 			}
@@ -360,7 +360,7 @@ public class DockMenuColor : MonoBehaviour
 		else
 		{
 			RageSpline cMagentaSpline = magentaColor.GetComponent<RageSpline>();
-			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.COLOR_MODEL.MIXING)
+			if (GameLogic.RGBColor.colorModel == GameLogic.RGBColor.ColorModel.PIGMENT_BASE)
 			{
 				Color col = GameLogic.RGBColor.MAGENTA._color;
 				col.a = 0.1f;

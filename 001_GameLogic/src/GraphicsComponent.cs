@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using GameLogic;
-using FGNGUI;
 /// <summary>
 /// This is the base for on-screen pieces. It handles selection by tap, removal by double tap,
 /// dragging, and the placement hint.

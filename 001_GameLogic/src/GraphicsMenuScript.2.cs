@@ -174,7 +174,7 @@ public class HintMenuScript : GraphicsMenuScript
 	
 	private void InitSwipeBackCollider()
 	{
-		if(player.settings.playType == Settings.LevelPlayType.SIMPLE || player.settings.playType == Settings.LevelPlayType.DOWNLOAD)
+		if(player.settings.playType == Settings.LevelPlayType.NORMAL || player.settings.playType == Settings.LevelPlayType.DOWNLOAD)
 		{
 			swipeBackCollider.transform.position = 
 				rightObjectCameraStartPosition - new Vector3(
@@ -199,7 +199,7 @@ public class HintMenuScript : GraphicsMenuScript
 			packNumber = "d";
 			levelNumber = player.settings.currentLevelData.levelCode;
 		}
-		else if(player.settings.playType == Settings.LevelPlayType.SIMPLE)
+		else if(player.settings.playType == Settings.LevelPlayType.NORMAL)
 		{
 			packNumber = player.settings.pack_number.ToString();
 			levelNumber = player.settings.level_number.ToString();
@@ -310,7 +310,7 @@ public class HintMenuScript : GraphicsMenuScript
 		{
 			SetConstructorMode();
 		}
-		else if(player.settings.playType == Settings.LevelPlayType.SIMPLE || player.settings.playType == Settings.LevelPlayType.DOWNLOAD)
+		else if(player.settings.playType == Settings.LevelPlayType.NORMAL || player.settings.playType == Settings.LevelPlayType.DOWNLOAD)
 		{
 			if(solutionManager.CheckIfSolutionIsAlreadyUsed())
 			{
@@ -464,7 +464,7 @@ public class PauseScript : MonoBehaviour
 		if (Input.GetKeyUp(KeyCode.Escape))
 		{	//work as an Android back button
 #if UNITY_ANDROID && !UNITY_EDITOR
-			if(settings.backButtonState != Settings.AndroidBackButtonState.NORMAL
+			if(settings.backButtonState != Settings.AndroidBackButtonState.NONE
 				&& settings.backButtonState != Settings.AndroidBackButtonState.PAUSE_ACTIVE)
 			{
 				return;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using GameLogic;
-using FGNGUI;
 public class MirrorScript : GraphicsComponent
 {
 	public MirrorScript ()

@@ -218,7 +218,7 @@ public class PlayPausedMenu : MonoBehaviour {
 	void InitLevelIndicator() {
 		// The pack and level label only applies to casual levels, so it is destroyed for the other
 		// play types.
-		if (settings.playType != Settings.LevelPlayType.CASUAL) {
+		if (settings.playType != Settings.LevelPlayType.NORMAL) {
 			DestroyObject(levelIndicatorText.gameObject);
 			return;
 		}
@@ -240,7 +240,7 @@ public class PlayPausedMenu : MonoBehaviour {
 	}
 	void InitText () {
 		continueText.text = LocalizeManager.GetWord("Continue");
-		if (settings.playType != Settings.LevelPlayType.CASUAL) {
+		if (settings.playType != Settings.LevelPlayType.NORMAL) {
 			levelSelectText.text = LocalizeManager.GetWord("User levels");
 		}
 		else {
@@ -294,7 +294,7 @@ public class PlayPausedMenu : MonoBehaviour {
         pauseActivate = false;
 	}
 	public void LevelSelectButtonAction () {
-		if (settings.playType != Settings.LevelPlayType.CASUAL) {
+		if (settings.playType != Settings.LevelPlayType.NORMAL) {
 			player.SaveLevelState();
 			SceneManager.DefaultManager.LoadScene("ConstructorMenu");
 		}

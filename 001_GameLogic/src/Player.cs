@@ -671,12 +671,12 @@ public class Player : MonoBehaviour {
     }
 
     void SaveProgress() {
-        if (settings.playType == Settings.LevelPlayType.PLAY) {
+        if (settings.playType == Settings.LevelPlayType.NORMAL) {
             AnaliticsLightBreeze.analitics.CompleteLevelPlayAnalitics();
         }
 
         // Beta builds and non-PLAY modes never record progress.
-        if (!settings.BETA_BUILD && settings.playType == Settings.LevelPlayType.PLAY) {
+        if (!settings.BETA_BUILD && settings.playType == Settings.LevelPlayType.NORMAL) {
 		    // Progress is kept as strings in encrypted prefs and parsed here; a missing or
 		    // non-numeric value makes Convert.ToInt32 throw.
 		    int curPackProgress = Convert.ToInt32(EncryptedPlayerPrefs.GetString("packProgress"));

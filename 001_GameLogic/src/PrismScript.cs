@@ -89,7 +89,7 @@ public class PrismScript : GraphicsComponent {
         if (player.map.isCurrentMapCompleted)
             return;
         if (isActive) {
-            Vector3 endAngles = transform.eulerAngles;
+            Vector3 endAngles = halo.transform.eulerAngles;
             // The angle snaps to the 45-degree grid after the half-step offset is removed, and the
             // offset is then added back. For example, z = 80 gives 80 - 22.5 = 57.5, which rounds
             // to 45, then 45 + 22.5 = 67.5.

@@ -27,6 +27,7 @@ public class SolutionManager {
 	static SolutionManager instance;
 
 	public Status status = Status.COMPLETE;
+	public SolutionManagerMenu solutionManagerMenu;
 
 	public static SolutionManager DefaultManager {
 		get {

@@ -410,7 +410,7 @@ public class SolutionManagerMenu : MonoBehaviour {
 			level_number = settings.currentLevelData.levelCode;
 		}
 		// local logic
-		else if (settings.playType == Settings.LevelPlayType.PACK) {
+		else if (settings.playType == Settings.LevelPlayType.NORMAL) {
 			pack = settings.pack_number.ToString();
 			level_number = settings.level_number.ToString();
 			//send analitic use solution
@@ -463,7 +463,7 @@ public class SolutionManagerMenu : MonoBehaviour {
 			level_number = settings.currentLevelData.levelCode;
 		}
 		// local logic
-		else if (settings.playType == Settings.LevelPlayType.PACK) {
+		else if (settings.playType == Settings.LevelPlayType.NORMAL) {
 			pack = settings.pack_number.ToString();
 			level_number = settings.level_number.ToString();
 		}

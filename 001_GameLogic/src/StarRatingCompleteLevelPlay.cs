@@ -25,7 +25,7 @@ public class StarRatingCompleteLevelPlay : MonoBehaviour {
 	
 	void WriteStarRatingToDisk( int newRating, Settings settings)
 	{
-		if (settings.playType == Settings.LevelPlayType.PACK) {
+		if (settings.playType == Settings.LevelPlayType.NORMAL) {
 			// Key format: levelPlay|starRating|pack|level. Downloaded levels are never stored.
 			string key = "levelPlay|starRating|" + settings.pack_number.ToString() + "|" + settings.level_number.ToString();
 			string currentRatingResult = EncryptedPlayerPrefs.GetString(key);

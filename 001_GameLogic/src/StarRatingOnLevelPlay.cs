@@ -30,7 +30,7 @@ public class StarRatingOnLevelPlay : MonoBehaviour
 	
 	void Start ()
 	{
-		if (player.settings.playType != Settings.LevelPlayType.PLAY) {
+		if (player.settings.playType != Settings.LevelPlayType.NORMAL) {
 			DestroyObject(gameObject);
 		} else {
 			currentRating = 3;

@@ -46,7 +46,7 @@ public class TutorialManager : MonoBehaviour {
 	/// level of packs 2 and 3; assigning tutorialManager triggers the hint's InitComplete.
 	/// </summary>
 	bool IfNeedTutorial () {
-		if (settings.playType != Settings.LevelPlayType.EDIT) {
+		if (settings.playType != Settings.LevelPlayType.NORMAL) {
 			return false;
 		}
 	

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Text;
-using LightBreeze;
 /// <summary>
 /// Prism tutorial step: fades in four lines of explanation, loops a hand dragging a prism from the
 /// prism menu to cell (4, 7) until one is placed there, then swaps the text for rotation hints.

@@ -1,3 +1,4 @@
+namespace LightBreezeService {
 [System.Web.Services.WebServiceBinding(Name="LightBreezeServiceHttpSoap11Endpoint", Namespace="http://pkg")]
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.ComponentModel.DesignerCategoryAttribute("code")]
@@ -216,3 +217,4 @@ public class DownloadLevelCompletedEventArgs : System.ComponentModel.AsyncComple
 public delegate void UploadLevelCompletedEventHandler(object sender, UploadLevelCompletedEventArgs args);
 
 public delegate void DownloadLevelCompletedEventHandler(object sender, DownloadLevelCompletedEventArgs args);
+}
