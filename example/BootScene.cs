@@ -49,6 +49,8 @@ public static class BootScene {
 		localize.SetActive(true);
 
 		new GameObject("AnaliticsLightBreeze").AddComponent<AnaliticsLightBreeze>();
+		new GameObject("ShareManager").AddComponent<ShareManager>();
+		new GameObject("URLDownloader").AddComponent<URLDownloader>();
 
 	}
 }

@@ -357,6 +357,7 @@ public class ConstructMenuInitializer : MonoBehaviour
 		{
 			SoundManager.DefaultManager.ButtonClickSound();
 			Application.OpenURL("http://lightbreeze.studio.example/levels/");
+			CameraMoveToDownloadForm();
 		}
 		else
 		if(dragged == backButonCollider)

@@ -7,6 +7,7 @@ using UnityEngine;
 public class LevelEditorManager : MonoBehaviour 
 {
 
+    public string folder = "/Users/devuser/Documents/dorrevex.com/Refraction/Assets/Resources";
     public string filePath;
     public bool process = false;
     public int mirrorCount = -1;
@@ -21,9 +22,9 @@ public class LevelEditorManager : MonoBehaviour
     {
         if (!process) return;
         
-        // The prefix is joined to filePath by plain concatenation, so filePath must begin with a
+        // The folder is joined to filePath by plain concatenation, so filePath must begin with a
         // separator.
-        string prefix = "/Users/devuser/Documents/dorrevex.com/Refraction/Assets/Resources";
+        string prefix = folder;
         if(System.IO.File.Exists(prefix + filePath))
         {
             // Loads, overwrites both piece limits with the inspector values, and saves back to the
