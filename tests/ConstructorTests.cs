@@ -162,6 +162,11 @@ public class ConstructorTests : IDisposable {
 		Assert.Equal("shared", level.name);
 		Assert.Equal(code, level.levelCode);
 		Assert.Equal(2, GameMapSaveLoad.Load(level.path).map.Count);
+		// The picture comes over HTTP in the background; frames run until it is saved.
+		for (int i = 0; i < 400 && !File.Exists(level.path.Replace(".data", ".png")); i++) {
+			EngineHost.Frame();
+			System.Threading.Thread.Sleep(5);
+		}
 		Texture2D picture = new Texture2D(1, 1);
 		Assert.True(picture.LoadImage(File.ReadAllBytes(level.path.Replace(".data", ".png"))));
 		Assert.Equal(4, picture.width);
