@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
 using System.Xml.Serialization;
 
 /// <summary>
@@ -36,9 +37,18 @@ public class GameMapSaveLoad {
 	}
 
 	string ToText() {
-		using (StringWriter writer = new StringWriter()) {
+		using (StringWriter writer = new Utf8StringWriter()) {
 			serializer.Serialize(writer, this);
 			return writer.ToString();
+		}
+	}
+
+	/// <summary>
+	/// The text is kept in UTF-8, so its XML declaration says so.
+	/// </summary>
+	class Utf8StringWriter : StringWriter {
+		public override Encoding Encoding {
+			get { return Encoding.UTF8; }
 		}
 	}
 }
