@@ -990,10 +990,11 @@ namespace UnityEngine
 			return running;
 		}
 
+		// Only to scripts whose Start has run: one made during this frame's Start calls waits for the next frame.
 		static void Send(string message)
 		{
 			foreach (MonoBehaviour b in Running()) {
-				if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) {
+				if (b.started && b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) {
 					Call(b, message, null);
 				}
 			}

@@ -13,6 +13,8 @@ static class World {
 		PlayerPrefs.DeleteAll();
 		Google.analytics.events.Clear();
 		EtceteraAndroid.alert = null;
+		EtceteraAndroid.lastToast = null;
+		EtceteraAndroid.progressDialogShown = false;
 		InAppBilling.AnswerPaidForTest(false);
 		typeof(FileManager).GetField("_userLevelsData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		RGBColor.colorModel = RGBColor.ColorModel.LIGHT_BASE;
@@ -48,26 +50,42 @@ static class World {
 		camera.AddComponent<ObjectCameraInitialization>();
 	}
 
-	// A scene object with the script; its empty reference fields get blank objects, as a scene's art.
+	// A scene object with the script; its empty reference fields get blank objects, as a scene's art
+	// (a blank GameObject has a renderer; a list or array gets one blank).
 	// A prefab's blank objects are its children, and it leaves the scene as a prefab asset.
 	public static T Script<T>(bool prefab = false) where T : MonoBehaviour {
-		GameObject go = new GameObject(typeof(T).Name);
+		return (T)Script(typeof(T), prefab);
+	}
+
+	public static MonoBehaviour Script(Type type, bool prefab = false) {
+		GameObject go = new GameObject(type.Name);
 		go.SetActive(false);
-		T script = go.AddComponent<T>();
-		foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public)) {
+		MonoBehaviour script = (MonoBehaviour)go.AddComponent(type);
+		foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public)) {
+			Type part = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
 			if (f.GetValue(script) != null) {
 				continue;
 			}
 			if (f.FieldType == typeof(GameObject)) {
-				f.SetValue(script, Blank(f.Name, go, prefab));
+				GameObject blank = Blank(f.Name, go, prefab);
+				blank.AddComponent<MeshRenderer>();
+				f.SetValue(script, blank);
 			}
-			else if (typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Assembly != typeof(T).Assembly) {
-				f.SetValue(script, Blank(f.Name, go, prefab).AddComponent(f.FieldType));
-			}
-			else if (f.FieldType.IsGenericType && typeof(Component).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]) && f.FieldType.GetGenericArguments()[0].Assembly != typeof(T).Assembly) {
-				IList list = (IList)Activator.CreateInstance(f.FieldType);
-				list.Add(Blank(f.Name, go, prefab).AddComponent(f.FieldType.GetGenericArguments()[0]));
-				f.SetValue(script, list);
+			else if (typeof(Component).IsAssignableFrom(part) && part.Assembly != type.Assembly) {
+				Component blank = Blank(f.Name, go, prefab).AddComponent(part);
+				if (f.FieldType == part) {
+					f.SetValue(script, blank);
+				}
+				else {
+					IList list = f.FieldType.IsArray ? Array.CreateInstance(part, 1) : (IList)Activator.CreateInstance(f.FieldType);
+					if (f.FieldType.IsArray) {
+						list[0] = blank;
+					}
+					else {
+						list.Add(blank);
+					}
+					f.SetValue(script, list);
+				}
 			}
 		}
 		if (prefab) {
@@ -88,18 +106,22 @@ static class World {
 	}
 
 	// Makes the object a button: a collider on the menu layer at a free spot of the screen.
-	public static void Button(GameObject target, float x, float y, int layer = 13) {
+	public static void Button(GameObject target, float x, float y, int layer = 13, float z = 0) {
 		target.layer = layer;
 		if (target.GetComponent<BoxCollider>() == null) {
 			target.AddComponent<BoxCollider>().size = new Vector3(20, 20, 1);
 		}
-		target.transform.position = new Vector3(x, y, 0);
+		target.transform.position = new Vector3(x, y, z);
+	}
+
+	// Where the object camera shows the object on the screen.
+	public static Vector2 Point(GameObject target) {
+		return GameObject.FindWithTag("ObjectCamera").GetComponent<Camera>().WorldToScreenPoint(target.transform.position);
 	}
 
 	// A finger down, up and a tap at the object's place on the screen, seen by every recognizer.
 	public static void Tap(GameObject target) {
-		Vector3 point = GameObject.FindWithTag("ObjectCamera").GetComponent<Camera>().WorldToScreenPoint(target.transform.position);
-		Tap(new Vector2(point.x, point.y));
+		Tap(Point(target));
 	}
 
 	public static void Tap(Vector2 point) {
