@@ -1020,9 +1020,13 @@ namespace UnityEngine
 				else {
 					invokes.Remove(i);
 				}
-				if (!i.owner.destroyed) {
-					Call(i.owner, i.method, null);
+				if (i.owner.destroyed) {
+					continue;
 				}
+				if (Find(i.owner.GetType(), i.method, 1) == null) {
+					Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
+				}
+				Call(i.owner, i.method, null);
 			}
 			RunCoroutines(false);
 			Send("LateUpdate");

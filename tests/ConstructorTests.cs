@@ -118,6 +118,55 @@ public class ConstructorTests : IDisposable {
 		Assert.NotNull(EtceteraAndroid.alert);
 	}
 
+	[Fact]
+	public void ALevelIsEditedThenTestedAndItsSolutionMakesItShareable() {
+		ConstructorTestLevel tester = null;
+		PlayScene.Register("Constructor");
+		PlayScene.Register("LevelPlay");
+		Action constructor = EngineHost.scenes["Constructor"];
+		EngineHost.scenes["Constructor"] = delegate {
+			constructor();
+			tester = World.Script<ConstructorTestLevel>();
+			World.Button(tester.collider, 300, 460);
+		};
+		UserLevelData level = SolvedLevel("built");
+		level.shareEnable = false;
+		GameMapSaveLoad start = GameMapSaveLoad.Load(level.path);
+		start.map.RemoveAt(1);
+		start.Save(level.path);
+		File.Delete(level.path.Replace(".data", ".png"));
+		World.Settings.currentLevelData = level;
+		World.Settings.playType = Settings.LevelPlayType.EDIT;
+		SceneManager.DefaultManager.LoadScene("Constructor");
+		World.Loaded();
+
+		// A target dragged from the editor's dock onto the board.
+		TargetMenuScript targets = PlayScene.current.Dock<TargetMenuScript>();
+		EngineHost.Frame();
+		PlayScene.Drag(World.Point(targets.currentCollider), PlayScene.Cell(3, 9));
+		Assert.IsType<Target>(PlayScene.current.player.map[3, 9]);
+		World.Run(1);
+		World.Tap(tester.collider);
+		Assert.Equal("LevelPlay", World.Loaded());
+		Assert.Equal(Settings.LevelPlayType.TESTING, World.Settings.playType);
+		Assert.Equal(2, GameMapSaveLoad.Load(level.path).map.Count);
+		Assert.True(File.Exists(level.path.Replace(".data", ".png")));
+		Assert.False(level.shareEnable);
+
+		PlayScene.Drag(World.Point(PlayScene.current.mirrors.currentCollider), PlayScene.Cell(3, 5));
+		World.Run(1);
+		Assert.True(PlayScene.current.player.map.isCurrentMapCompleted);
+		GameMapSaveLoad solved = GameMapSaveLoad.Load(level.path);
+		Assert.Contains(solved.hintMap, c => c.name == "m" && c.x == 3 && c.y == 5);
+		Assert.Equal(3, solved.mirrorBalance);
+		Assert.Equal(2, solved.prismBalance);
+		Assert.True(UserLevelsMainData.Load().userLevels[0].shareEnable);
+
+		World.Tap(PlayScene.current.complete.editMenuCollider);
+		Assert.Equal("Constructor", World.Loaded());
+		Assert.Equal(Settings.LevelPlayType.EDIT, World.Settings.playType);
+	}
+
 	string Upload(string name) {
 		UserLevelData level = SolvedLevel(name);
 		World.Settings.currentLevelData = level;
