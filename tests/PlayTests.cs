@@ -117,6 +117,11 @@ public class PlayTests {
 		Assert.True(prism.isLocked);
 		World.Tap(scene.padlock.currentCollider);
 		Assert.False(prism.isLocked);
+		// A drag from beside an output turns it to the nearest step, and the halo snaps there.
+		Vector2 from = PlayScene.Cell(3, 5) + 30 * new Vector2(1, 1).normalized;
+		PlayScene.Drag(from, PlayScene.Cell(3, 5) + 30 * new Vector2(Mathf.Cos(0.17f), Mathf.Sin(0.17f)));
+		Assert.Contains(prism.outputLaserLines, l => l.direction == Vector2.right);
+		Assert.Equal(292.5f, scene.At(3, 5).halo.transform.eulerAngles.z, 2);
 
 		// The green beam from the right turned up into the prism, which now mixes yellow.
 		PlayScene.Drag(World.Point(scene.mirrors.currentCollider), PlayScene.Cell(3, 2));
@@ -125,10 +130,11 @@ public class PlayTests {
 		Assert.True(Mathf.Abs(scene.At(3, 2).transform.eulerAngles.z - 225) < 0.01f);
 		Assert.True(map[3, 2].outputLaserLines[0].endComponent == prism);
 
+		// The mixed beam keeps the turned direction until it is turned up to the target.
+		Assert.False(map.isCurrentMapCompleted);
 		World.Tap(scene.At(3, 5).currentCollider);
 		World.Run(0.3f);
-		Vector2 aim = PlayScene.Cell(3, 5) + 30 * new Vector2(1, 1).normalized;
-		PlayScene.Drag(aim, aim);
+		PlayScene.Drag(PlayScene.Cell(3, 5) + 30 * Vector2.right, from);
 		Assert.Contains(prism.outputLaserLines, l => l.direction == new Vector2(1, 1).normalized && l.color == RGBColor.YELLOW);
 		Assert.True(map.isCurrentMapCompleted);
 
