@@ -159,6 +159,15 @@ public class GameMapTests {
 		Assert.IsType<Block>(map[3, 5]);
 		Assert.Equal(2, map.availableComponentBalance[Prism.Name()]);
 		Assert.False(map.isCurrentMapCompleted);
+
+		// With unlimited stock the block's return leaves it unlimited.
+		map = Level(Piece("l", 0, 2, "r", 1, 0), Piece("bk", 3, 2, "r"), Piece("b", 3, 5, "r"));
+		map.availableComponentBalance[Mirror.Name()] = -1;
+		map.availableComponentBalance[Prism.Name()] = -1;
+		Assert.True(Place(map, 3, 5, "prism"));
+		Assert.True(Place(map, 1, 2, "mirror"));
+		Assert.IsType<Block>(map[3, 5]);
+		Assert.Equal(-1, map.availableComponentBalance[Prism.Name()]);
 	}
 
 	[Fact]

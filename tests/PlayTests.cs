@@ -238,6 +238,10 @@ public class PlayTests {
 		Assert.Equal(home + Screen.width + World.Settings.hintOffset, camera.transform.position.x);
 		Assert.Equal(1, SolutionManager.DefaultManager.GetCountAvaliableSolution());
 		Assert.True(SolutionManager.DefaultManager.IsSolutionAvaliableForCode("1|3"));
+		// A stored beam of the solution is drawn to its end cell.
+		LaserLineLogic stored = scene.player.map.hintLines[0];
+		LineRenderer beam = Array.Find(scene.player.GetComponentsInChildren<LineRenderer>(), b => (Vector2)b.positions[0] == World.Settings.HintMapToPos(stored.startPoint));
+		Assert.Equal(World.Settings.HintMapToPos(stored.endPoint), (Vector2)beam.positions[1]);
 
 		PlayScene.Swipe(new Vector2(100, 240), new Vector2(300, 240));
 		World.Run(1.1f);

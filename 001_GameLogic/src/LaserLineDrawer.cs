@@ -4,8 +4,8 @@ using GameLogic;
 
 /// <summary>
 /// Draws the traced beams (LineSetup) and the level's solution beside the board (HintLineSetup):
-/// one line per beam, from its start cell to the cell it ends on, or to the edge of the grid for a
-/// beam that hits nothing, in the beam's colour.
+/// one line per beam, from its start cell to its end point where that lies on the grid, or to the
+/// edge of the grid for a beam whose end point lies outside it, in the beam's colour.
 /// </summary>
 public class LaserLineDrawer : MonoBehaviour {
 	public float lineWidth = 3;
@@ -28,7 +28,7 @@ public class LaserLineDrawer : MonoBehaviour {
 		}
 		drawn.Clear();
 		foreach (LaserLineLogic line in lines) {
-			Vector2 end = line.endComponent == null ? GridEdge(line, settings) : line.endPoint;
+			Vector2 end = OnGrid(line.endPoint, settings) ? line.endPoint : GridEdge(line, settings);
 			Vector2 from = hint ? settings.HintMapToPos(line.startPoint) : settings.MapToPos(line.startPoint);
 			Vector2 to = hint ? settings.HintMapToPos(end) : settings.MapToPos(end);
 			LineRenderer beam = new GameObject("LaserLine").AddComponent<LineRenderer>();
@@ -40,6 +40,10 @@ public class LaserLineDrawer : MonoBehaviour {
 			beam.SetWidth(lineWidth * settings.scale, lineWidth * settings.scale);
 			drawn.Add(beam);
 		}
+	}
+
+	private static bool OnGrid(Vector2 point, Settings settings) {
+		return point.x >= 0 && point.y >= 0 && point.x < settings.gridWidth && point.y < settings.gridHeight;
 	}
 
 	/// <summary>

@@ -716,10 +716,10 @@ namespace GameLogic {
                             (int)currentDependentComponent.position.y)) {
                             ShemeComponent tempComponent = this [(int)currentDependentComponent.position.x, 
                                                   (int)currentDependentComponent.position.y];
-                            if (tempComponent.GetType () == typeof(Prism)) {
+                            if (tempComponent.GetType () == typeof(Prism) && availableComponentBalance [Prism.Name ()] >= 0) {
                                 availableComponentBalance [Prism.Name ()] += 1;
                             }
-                            if (tempComponent.GetType() == typeof(Mirror)) {
+                            if (tempComponent.GetType() == typeof(Mirror) && availableComponentBalance [Mirror.Name ()] >= 0) {
                                 availableComponentBalance [Mirror.Name ()] += 1;
                             }
                             RemoveComponent ((int)currentDependentComponent.position.x, 
