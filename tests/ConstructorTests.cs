@@ -248,6 +248,23 @@ public class ConstructorTests : IDisposable {
 	}
 
 	[Fact]
+	public void ARowDraggedALittleSettlesOnTheNextLevel() {
+		SolvedLevel("one");
+		SolvedLevel("two");
+		UserLevelData third = SolvedLevel("three");
+		World.Settings.user_levels_number = 3;
+		OpenMenu();
+		Vector2 start = World.Point(menu.dragCollider);
+		menu.dragRecognizer.RaiseDragBegin(start);
+		menu.dragRecognizer.RaiseDragMove(start + new Vector2(10, 0));
+		menu.dragRecognizer.RaiseDragMove(start + new Vector2(20, 0));
+		menu.dragRecognizer.RaiseDragEnd(start + new Vector2(30, 0));
+		World.Run(1f);
+		Assert.Equal(2, World.Settings.user_levels_number);
+		Assert.Equal(Screen.width / 2f + 170, ButtonOf(third).transform.position.x, 2);
+	}
+
+	[Fact]
 	public void RemovingALevelDeletesItsFilesAndEntry() {
 		UserLevelData kept = SolvedLevel("kept");
 		UserLevelData gone = SolvedLevel("gone");

@@ -62,6 +62,8 @@ public class GameMapTests {
 
 		map = Level(Piece("l", 0, 5, "r", 1, 0));
 		Assert.False(map.isCurrentMapCompleted);
+		// A laser not yet started has no beam to recolour.
+		Assert.False(new Laser().UpdateColors());
 	}
 
 	[Fact]
@@ -141,6 +143,7 @@ public class GameMapTests {
 
 	[Fact]
 	public void KeyLitInItsColourLiftsBlocksAndPutsThemBack() {
+		Assert.IsType<BlockKey>(ShemeFactory.GenerateWithDirection(BlockKey.Name(), Vector2.up));
 		GameMap map = Level(Piece("l", 0, 5, "r", 1, 0), Piece("b", 3, 5, "g"), Piece("t", 6, 5, "r"));
 		Assert.False(map.isCurrentMapCompleted);
 

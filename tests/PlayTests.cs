@@ -168,6 +168,12 @@ public class PlayTests {
 		World.Run(0.5f);
 		Assert.True(scene.complete.Active);
 		Assert.Equal(Vector3.zero.y, scene.complete.bottomDock.transform.position.y);
+		// Hiding the results after the count-up leaves the final score as it is.
+		World.Run(5f);
+		string score = scene.complete.onLevelPlayLine2.text;
+		scene.complete.Active = false;
+		World.Run(1.5f);
+		Assert.Equal(score, scene.complete.onLevelPlayLine2.text);
 
 		World.Tap(scene.complete.retryCollider);
 		Assert.Equal("LevelPlay", World.Loaded());
@@ -189,6 +195,7 @@ public class PlayTests {
 
 	[Fact]
 	public void PauseContinuesOrLeavesAndInTheEditorRenamesTheLevel() {
+		SoundManager.DefaultManager.levelPlaySounds.RemoveAt(1);
 		PlayScene scene = Play(2);
 		AudioSource music = SoundManager.DefaultManager.audio;
 		World.Tap(scene.pause.gameObject);
@@ -379,6 +386,7 @@ public class PlayTests {
 		World.Tap(scene.shop.pack_Unlimited_Collider);
 		World.Run(0.2f);
 		Assert.Equal(-1, SolutionManager.DefaultManager.GetCountAvaliableSolution());
+		Assert.Equal("You have \u221e solutions", scene.shop.youHave_Text.text);
 		Assert.False(scene.shop.Activate);
 		Assert.True(scene.hint.hintModeActivated);
 		Assert.True(SolutionManager.DefaultManager.IsSolutionAvaliableForCode("1|3"));

@@ -202,11 +202,10 @@ public class CompleteLevelMenu : MonoBehaviour {
 				topDock.transform.position = Vector3.Lerp(activePositionTop,disactivePositionTop,(Time.time - startTime) / duration);
 			}
 			
-			// The score count-up starts only after a slide ends, and only in NORMAL mode. It
-			// starts whichever way the slide went.
+			// The score count-up starts only after the slide in ends, and only in NORMAL mode.
 			if((Time.time - startTime) / duration > 1.0f){
 				_lerpComplete = true;
-				if(player.settings.playType == Settings.LevelPlayType.NORMAL){
+				if(_active && player.settings.playType == Settings.LevelPlayType.NORMAL){
 					StarBonusActivate();
 				}
 			}

@@ -395,6 +395,7 @@ public class ConstructMenuInitializer : MonoBehaviour
 		Debug.Log("drag begin "+dragged);
 		if (dragged!=null && dragged == dragCollider)
 		{
+			isLerpEnabled = false;
 			dragEnabled = true;
 			currentOffset = new Vector3(0, 0);
 			
@@ -474,14 +475,14 @@ public class ConstructMenuInitializer : MonoBehaviour
 		if (isDirectionRight)
 		{
 			if (distance<0)
-				lerpDistance = distance+Screen.width/2F;
+				lerpDistance = distance+userLevelButtonStep*settings.scale;
 			else
 				lerpDistance = distance;
 		}
 		else
 		{
 			if (distance>0)
-				lerpDistance = distance-Screen.width/2F;
+				lerpDistance = distance-userLevelButtonStep*settings.scale;
 			else
 				lerpDistance = distance;
 		}

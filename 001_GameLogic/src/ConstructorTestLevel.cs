@@ -36,6 +36,7 @@ public class ConstructorTestLevel : MonoBehaviour {
         }
     }
     void OnDisable() {
+        CancelInvoke("OnE");
         if (Application.loadedLevelName == "Constructor") {
             tapRecognizer.OnTap -= TapEventTest;
         }

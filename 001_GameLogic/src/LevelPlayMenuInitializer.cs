@@ -367,6 +367,8 @@ public class LevelPlayMenuInitializer : MonoBehaviour
         {
             if (selectedOnject == dragCollider)
             {
+                // A new drag stops a snap still running from the last one.
+                isLerpEnabled = false;
                 dragEnabled = true;
                 currentOffset = new Vector3(0.0f, 0.0f);
                 previousDragPosition = recognizer.Position;

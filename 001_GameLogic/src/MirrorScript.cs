@@ -58,8 +58,8 @@ public class MirrorScript : GraphicsComponent
 			Vector3 angles = new Vector3 (recognizer.Position.x, recognizer.Position.y, transform.position.z) - transform.position;
 			Quaternion quat = Quaternion.FromToRotation (startVector, angles);       
 			transform.eulerAngles = quat.eulerAngles + startEulersAngles;
-			// The logic gets the unrounded angle while the drag moves. The 22.5 degree snap
-			// happens only when the drag ends.
+			// AngleToNormal snaps the logic to 22.5 degree steps while the drag moves; the drawn
+			// mirror snaps to the same step when the drag ends.
 			player.SetNewMirrorDirection (GameLogic.Mirror.AngleToNormal (transform.eulerAngles.z));
 		}
 	}

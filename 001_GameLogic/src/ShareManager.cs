@@ -167,7 +167,8 @@ public class ShareManager : MonoBehaviour {
 		yield return www;
 		string pathToSave = pathToData.Replace(".data", ".png");
 		Debug.Log("IMAGE PATH: " + pathToSave);
-		StartCoroutine( SaveTextureToFile(www.texture, pathToSave) );
+		if (www.error == null)
+			StartCoroutine( SaveTextureToFile(www.texture, pathToSave) );
 	}
 
 	public IEnumerator SaveTextureToFile(Texture2D texture, string pathTo) {

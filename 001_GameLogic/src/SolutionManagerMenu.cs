@@ -293,13 +293,15 @@ public class SolutionManagerMenu : MonoBehaviour {
 		useSolution_Text.text = LocalizeManager.GetWord("Use solution");
 		restore_Text.text = LocalizeManager.GetWord("Restore purchases");
 		int avResult = SolutionManager.DefaultManager.GetCountAvaliableSolution();
+		// An unlimited pack (-1) shows as the infinity sign.
+		string avText = avResult == -1 ? "\u221e" : avResult.ToString();
 		// Uses the singular form for 1, 21, 31 and so on, but not for 11. Note that 111 still gets
 		// the singular.
 		if (avResult != 11 && avResult % 10 == 1) {
-			youHave_Text.text = LocalizeManager.GetWord("You have") + " " + avResult.ToString() + " " + LocalizeManager.GetWord("solution");
+			youHave_Text.text = LocalizeManager.GetWord("You have") + " " + avText + " " + LocalizeManager.GetWord("solution");
 		}
 		else {
-			youHave_Text.text = LocalizeManager.GetWord("You have") + " " + avResult.ToString() + " " + LocalizeManager.GetWord("solutions");
+			youHave_Text.text = LocalizeManager.GetWord("You have") + " " + avText + " " + LocalizeManager.GetWord("solutions");
 		}
 		if (EncryptedPlayerPrefs.GetString("language") == "Russian") {
 			int remender = avResult%10;
@@ -308,7 +310,7 @@ public class SolutionManagerMenu : MonoBehaviour {
 			// for numbers below 100.
 			if (avResult < 10 || avResult > 20) {
 				if (remender >= 2 && remender <= 4) {
-					youHave_Text.text = LocalizeManager.GetWord("You have") + " " + avResult.ToString() + " " + LocalizeManager.GetWord("solution_to_russian_with_case");
+					youHave_Text.text = LocalizeManager.GetWord("You have") + " " + avText + " " + LocalizeManager.GetWord("solution_to_russian_with_case");
 				}
 			}
 			// Russian labels are longer, so the font shrinks to fit the buttons.

@@ -186,9 +186,8 @@ public class SoundManager : MonoBehaviour {
 		System.Random rand = new System.Random((int)Time.time);
 		int index = levelPlaySounds.FindIndex(delegate(AudioClip cl) { return cl == currentPlayingClip; });
 		int newIndex = index;
-		// Avoids repeating the current track. With only one clip in the list, this loop never ends
-		// unless the current clip is missing from the list, which gives an index of -1.
-		while (newIndex == index) {
+		// Picks a track, other than the current one when the list holds another.
+		while (newIndex < 0 || (newIndex == index && levelPlaySounds.Count > 1)) {
 			newIndex = rand.Next(0, levelPlaySounds.Count);
 		}
 		currentPlayingClip = levelPlaySounds[newIndex];

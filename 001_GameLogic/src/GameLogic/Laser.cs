@@ -82,7 +82,7 @@ namespace GameLogic {
 		}
 
 		public override bool UpdateColors() {
-			if (outputLaserLines.Count < 0) {
+			if (outputLaserLines.Count == 0) {
 				return base.UpdateColors ();
 			}
 			if (color != outputLaserLines [0].color) {

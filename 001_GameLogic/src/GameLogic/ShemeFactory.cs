@@ -122,9 +122,7 @@ namespace GameLogic
                 case "laser":
                     newComponent = new Laser( newDirection );
                     break;
-                // This case is "blockKey" while GenerateEmpty uses "blockkey", so the same string
-                // does not work in both.
-                case "blockKey":
+                case "blockkey":
                     newComponent = new BlockKey();
                     break;
                 case "blockPlaceIndicator":
