@@ -195,6 +195,7 @@ public class PlayTests {
 
 	[Fact]
 	public void PauseContinuesOrLeavesAndInTheEditorRenamesTheLevel() {
+		// A single gameplay track: playing again after the menus must not hang picking the next one.
 		SoundManager.DefaultManager.levelPlaySounds.RemoveAt(1);
 		PlayScene scene = Play(2);
 		AudioSource music = SoundManager.DefaultManager.audio;
